@@ -221,7 +221,7 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public IEnumerator body;
 			public object wait;
-			public float until;
+			public double until;
 			public int frame;
 			public bool stopped;
 		}
@@ -246,6 +246,7 @@ namespace UnityEngine
 			objects.Clear();
 			routines.Clear();
 			loading = null;
+			pendingLevel = -1;
 			Application.loadedLevel = level;
 			building = true;
 			Scenes[level]();
@@ -266,7 +267,7 @@ namespace UnityEngine
 			}
 			foreach (var mb in behaviours) if (mb.on && mb.started) Call(mb, "Update", null);
 			foreach (var r in routines.ToArray())
-				if (!(r.wait is WaitForEndOfFrame) && r.frame < Frame && Time.time >= r.until) Resume(r);
+				if (!(r.wait is WaitForEndOfFrame) && r.frame < Frame && Time.time + 1e-6 >= r.until) Resume(r);
 			Physics.Step();
 			foreach (var r in routines.ToArray()) if (r.wait is WaitForEndOfFrame) Resume(r);
 			foreach (Object o in destroying.ToArray())
@@ -375,7 +376,7 @@ namespace UnityEngine
 	{
 		public static float deltaTime;
 		public static float timeScale = 1;
-		internal static float time;
+		internal static double time;
 	}
 
 	public enum KeyCode { None, Escape, Space, Return }
