@@ -45,9 +45,15 @@ namespace UnityEngine
 			var t = (Transform)source.transform.Copy();
 			t.go = go;
 			t.children = new List<Transform>();
-			t.parent = null;
+			t.parent = parent;
 			go.components[0] = go.transform = t;
-			if (parent != null) t.SetParent(parent);
+			if (parent is null)
+			{
+				// The clone keeps the original's world place, at the top of the hierarchy.
+				t.localPosition = source.transform.position;
+				t.localRotation = source.transform.rotation;
+			}
+			else parent.children.Add(t);
 			map[source] = go;
 			map[source.transform] = t;
 			foreach (Component c in source.components.Skip(1))
