@@ -272,6 +272,7 @@ namespace UnityEngine
 				Call(mb, "Start", null);
 			}
 			foreach (var mb in behaviours) if (mb.on && mb.started) Call(mb, "Update", null);
+			routines.RemoveAll(r => r.stopped);
 			foreach (var r in routines.ToArray())
 				if (!(r.wait is WaitForEndOfFrame) && r.frame < Frame && Time.time + 1e-6 >= r.until) Resume(r);
 			Physics.Step();
@@ -339,7 +340,6 @@ namespace UnityEngine
 			r.wait = r.body.Current;
 			r.frame = Frame;
 			r.until = r.wait is WaitForSeconds w ? Time.time + w.seconds : 0;
-			routines.RemoveAll(x => x.stopped);
 		}
 
 		// Calls the named method of any visibility; one that returns IEnumerator runs as a coroutine.
