@@ -33,6 +33,8 @@ public class Player : MonoBehaviour
 	
 	private bool reloading;
 	private bool firing;
+	private IEnumerator fire_routine;
+	private IEnumerator flash_routine;
 	
 	private Camera cam;
 	
@@ -52,14 +54,14 @@ public class Player : MonoBehaviour
 	{
 		if (!firing && !reloading)
 		{
-			StartCoroutine(Fire());
+			StartCoroutine(fire_routine = Fire());
 		}
 	}
 	
 	void shot_stop()
 	{
 		firing = false;
-		StopCoroutine(Fire());
+		StopCoroutine(fire_routine);
 		weapon.SetBool("Shot", false);
 	}
 	
@@ -113,8 +115,8 @@ public class Player : MonoBehaviour
 			
 			// Switching the flash off and restarting it gives each shot a fresh 0.1 s flash.
 			flash.SetActive(false);
-			StopCoroutine(flash_now());
-			StartCoroutine(flash_now());
+			StopCoroutine(flash_routine);
+			StartCoroutine(flash_routine = flash_now());
 			audio.Play();
 			
 			RaycastHit hit;
@@ -209,7 +211,7 @@ public class Player : MonoBehaviour
 	
 	IEnumerator Reload ()
 	{
-		StopCoroutine(Fire());
+		StopCoroutine(fire_routine);
 		// Setting this ends the Fire loop at its next check; the 3.5 s wait is in scaled time.
 		reloading = true;
 		weapon.SetTrigger("Reload");
@@ -220,7 +222,7 @@ public class Player : MonoBehaviour
 		// Firing resumes after a reload only if shot_stop was not called meanwhile.
 		if (firing)
 		{
-			StartCoroutine(Fire());
+			StartCoroutine(fire_routine = Fire());
 		}
 	}
 	
