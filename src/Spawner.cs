@@ -27,10 +27,10 @@ public class Spawner : MonoBehaviour {
 				// Zombies_count.
 				if (GameManager.Instance.survival || GameManager.Instance.kills_goal - GameManager.Instance.Kills > GameManager.Instance.Zombies_count)
 				{		
-					while (New_Point == Current_point)
+					while (New_Point == Current_point && (Current_point < 0 || Spawn_Points.Length > 1))
 					{
 						// Produces 0..Length-1 and waits a frame per retry until it differs from
-						// the last point.
+						// the last point, when there is more than one.
 						New_Point = (int)(Random.Range(0.0f, (100 * Spawn_Points.Length)-1) / 100);
 						yield return null;
 					}
