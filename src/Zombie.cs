@@ -19,6 +19,7 @@ public class Zombie : MonoBehaviour
 
     Collider barricade;
     barricade Handler;
+    Mesh Paintedmesh;
 
     public GameObject head;
     public GameObject leftarm;
@@ -38,7 +39,8 @@ public class Zombie : MonoBehaviour
     IEnumerator Paint()
     {
         SkinnedMeshRenderer Originalmesh = Hull.GetComponent<SkinnedMeshRenderer>();
-        Originalmesh.sharedMesh = (Mesh)Instantiate(Originalmesh.sharedMesh); //make a mesh copy, as to not modify all other instances of same model
+        if (Paintedmesh == null) Paintedmesh = (Mesh)Instantiate(Originalmesh.sharedMesh); //make one mesh copy, as to not modify all other instances of same model
+        Originalmesh.sharedMesh = Paintedmesh;
         Vector3[] vertices = Originalmesh.sharedMesh.vertices;
         Color[] colors = new Color[vertices.Length];
         int target = (int)(vertices.Length * .1f);
@@ -84,13 +86,14 @@ public class Zombie : MonoBehaviour
                 {
                     for (int m = 0; m < 40; m++)
                     {
-                        if (count < target && (i + m) < vertices.Length)
+                        if (count < target && i < vertices.Length)
                         {
-                            colors[i + m] = colors[i + m] + new Color(0f, 0f, 0f, 1f);
+                            colors[i] = main + new Color(0f, 0f, 0f, 1f);
                             count++;
                             i++;
                         }
                     }
+                    i--;
                 }
             }
         }
@@ -102,6 +105,8 @@ public class Zombie : MonoBehaviour
 
     void Init()
     {
+        barricade = null;
+        Handler = null;
         StartCoroutine(Paint());
 
         head.transform.localScale = Vector3.one;
