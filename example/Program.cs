@@ -40,6 +40,7 @@ public static class Host
 				Input.Held.Add(key);
 				Frame();
 				Input.Held.Remove(key);
+				Frame();
 				return "";
 			case "touch":
 			case "drag":

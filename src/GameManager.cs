@@ -207,9 +207,9 @@ public class GameManager : MonoBehaviour {
 				HealthText.text = "health: critical";
 			}
 			HealthBar.value = player_health;
-			// Only health below 0 ends the game. At exactly 0 the damage flash plays instead, and
-			// only if none is already running.
-			if (player_health < 0)
+			// Health at or below 0 ends the game; above it the damage flash plays, and only if
+			// none is already running.
+			if (player_health <= 0)
 			{
 				StartCoroutine(GameOver());
 			} else if (!damaging)
@@ -299,8 +299,8 @@ public class GameManager : MonoBehaviour {
 		while (Pool.Count < Zombie_count_max * (1 - Detailed_Percentage))
 		{
 			
-			// Consecutive picks always differ.
-			while (prev == curr)
+			// Consecutive picks differ whenever there is more than one prefab.
+			while (prev == curr && Zombies.Length > 1)
 			{
 				// Casting the range down to int yields 0..Length-1, e.g. Length 3 gives at most
 				// 2.99, which becomes 2.
@@ -319,7 +319,7 @@ public class GameManager : MonoBehaviour {
 		
 		while (Pool.Count < Zombie_count_max)
 		{
-			while (prev == curr)
+			while (prev == curr && Detailed_Zombies.Length > 1)
 			{
 				curr = (int)Random.Range(0.0f , Detailed_Zombies.Length - 0.01f);
 			}
@@ -365,13 +365,12 @@ public class GameManager : MonoBehaviour {
 
 	void Update()
 	{
-		if (Input.GetKey(KeyCode.Escape))
+		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 
 			if(!Level_Select_UI.activeSelf)
 			{
-			// Escape restarts the scene during a round and quits from the level map. GetKey fires
-			// every frame while the key is held.
+			// Escape restarts the scene during a round and quits from the level map, once per press.
 			Application.LoadLevel(Application.loadedLevel);
 			} else
 			{

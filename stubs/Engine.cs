@@ -272,6 +272,8 @@ namespace UnityEngine
 				Call(mb, "Start", null);
 			}
 			foreach (var mb in behaviours) if (mb.on && mb.started) Call(mb, "Update", null);
+			Input.Last.Clear();
+			Input.Last.UnionWith(Input.Held);
 			routines.RemoveAll(r => r.stopped);
 			foreach (var r in routines.ToArray())
 				if (!(r.wait is WaitForEndOfFrame) && r.frame < Frame && Time.time + 1e-6 >= r.until) Resume(r);
@@ -394,7 +396,10 @@ namespace UnityEngine
 		public static bool Pointer;
 		public static Vector3 mousePosition;
 
+		internal static readonly HashSet<KeyCode> Last = new HashSet<KeyCode>();
+
 		public static bool GetKey(KeyCode key) { return Held.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return Held.Contains(key) && !Last.Contains(key); }
 		public static bool anyKey { get { return Held.Count > 0 || Pointer; } }
 		public static bool GetMouseButton(int button) { return button == 0 && Pointer; }
 	}
