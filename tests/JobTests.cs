@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,9 +13,11 @@ using Random = UnityEngine.Random;
 
 public static class Game
 {
-	public static GameManager Map(bool low = false, int unlocked = 0)
+	public static GameManager Map(bool low = false, int unlocked = 0, Action<GameManager> edit = null)
 	{
 		Scenes.Register();
+		Action build = Engine.Scenes[1];
+		if (edit != null) Engine.Scenes[1] = () => { build(); edit(Engine.Objects.Select(o => o.GetComponent<GameManager>()).First(m => m != null)); };
 		Scenes.LowHardware = low;
 		Engine.Quit = false;
 		Input.Pointer = false;
@@ -127,6 +130,16 @@ public class JobTests
 		Assert.Equal(5, Game.Zombies().Length);
 		Assert.Equal(5, gm.Zombies_count);
 		Assert.Equal(5, gm.Pool.Count);
+
+		// One prefab of each kind and one spawn point still fill the pool and keep spawning.
+		Assert.True(Task.Run(() => gm = Game.Map(edit: m => { m.Zombies = new[] { m.Zombies[0] }; m.Detailed_Zombies = new[] { m.Detailed_Zombies[0] }; })).Wait(5000));
+		Host.Tap("Streets");
+		Host.Tap("Play");
+		Spawner spawner = gm.Spawners.GetComponent<Spawner>();
+		spawner.Spawn_Points = new[] { spawner.Spawn_Points[0] };
+		Host.Wait(15);
+		Assert.Equal(5, Game.Zombies().Length);
+		Assert.Equal(10, gm.Pool.Count + Game.Zombies().Length);
 	}
 
 	[Fact]
@@ -168,6 +181,14 @@ public class JobTests
 		Assert.Equal(6, gm.shots);
 		Assert.Contains("Ammo: ammo 24/30\nAmmoBar: 24/30", Host.Show());
 		Assert.True(gm.headshots >= 1 && gm.hits == gm.headshots && gm.Score > 0);
+
+		// Letting go and pressing again within one shot interval keeps a single rate of fire.
+		Host.Do("fire on");
+		Host.Do("fire off");
+		Host.Do("fire on");
+		Host.Wait(.99f);
+		Host.Do("fire off");
+		Assert.Equal(13, gm.shots);
 	}
 
 	[Fact]

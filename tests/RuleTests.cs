@@ -29,7 +29,7 @@ public class RuleTests
 		gm.Player_health = 0;
 		Host.Wait(61);
 		Assert.False(gm.Win_Panel.activeSelf);
-		Assert.False(gm.Die_Panel.activeSelf);
+		Assert.True(gm.Die_Panel.activeSelf);
 	}
 
 	[Fact]
@@ -110,5 +110,13 @@ public class RuleTests
 		Assert.Equal(2, gm.legshots);
 		Assert.Equal(Zombie.ZombieState.Dead, zombie.ActiveState);
 		Assert.Equal(1, gm.Kills);
+
+		// Back from the pool away from any barricade, a hit sends it on to the player.
+		Host.Wait(10);
+		first.transform.position = new Vector3(0, .8f, 3);
+		first.SetActive(true);
+		first.SendMessage("Damage");
+		Host.Wait(1.5f);
+		Assert.Equal(Zombie.ZombieState.Run, zombie.ActiveState);
 	}
 }
