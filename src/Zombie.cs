@@ -480,9 +480,9 @@ public class Zombie : MonoBehaviour
         {
             yield return new WaitForSeconds(1.16f);
 
-            if (Handler.Heatlh > 0)
+            if (Handler.Health > 0)
             {
-                Handler.Heatlh -= Random.Range(GameManager.Instance.Zombie_damage_min,
+                Handler.Health -= Random.Range(GameManager.Instance.Zombie_damage_min,
                                                GameManager.Instance.Zombie_damage_max);
             }
 

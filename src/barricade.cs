@@ -10,7 +10,7 @@ public class barricade : MonoBehaviour
 
     float health;
 
-    public float Heatlh
+    public float Health
     {
         get { return health; }
 
@@ -28,8 +28,7 @@ public class barricade : MonoBehaviour
             {
                 GameObject part = Instantiate(particles) as GameObject;
 
-                Vector3 textb = part.transform.position;
-                part.transform.position = new Vector3(transform.position.x, textb.y, transform.position.z);
+                part.transform.position = new Vector3(transform.position.x, part.transform.position.y, transform.position.z);
 
                 part.SetActive(true);
             }

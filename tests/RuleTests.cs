@@ -47,11 +47,11 @@ public class RuleTests
 	{
 		Game.Play();
 		var barricade = Game.Find("Barricade1").GetComponent<barricade>();
-		barricade.Heatlh = 31;
+		barricade.Health = 31;
 		Assert.True(barricade.full.activeSelf && !barricade.half.activeSelf);
-		barricade.Heatlh = 30;
+		barricade.Health = 30;
 		Assert.True(barricade.half.activeSelf && !barricade.full.activeSelf);
-		barricade.Heatlh = 0;
+		barricade.Health = 0;
 		Assert.True(barricade.zero.activeSelf && !barricade.half.activeSelf);
 		Assert.Equal(-100, barricade.GetComponent<BoxCollider>().center.y);
 	}
