@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class Level : MonoBehaviour {
 	
-	public int currrenlevel;
+	public int currentlevel;
 	public Button levelbutton;
 	public Text leveltext;
 	
@@ -22,12 +22,12 @@ public class Level : MonoBehaviour {
 	{	
 		RectTransform rect = gameObject.GetComponent<RectTransform>(); 
 		// Puts the button over the level's world position as the level camera sees it.
-		rect.anchoredPosition = levelcamera.WorldToScreenPoint(GameManager.Instance.Levels[currrenlevel].position);
+		rect.anchoredPosition = levelcamera.WorldToScreenPoint(GameManager.Instance.Levels[currentlevel].position);
 		// Sizes scale with screen width: 1280 px gives 160 px buttons and a 32 pt font.
 		rect.sizeDelta =  new Vector2(Screen.width/8f, Screen.width/8f);
 		leveltext.fontSize = Screen.width/40;		
 
-		if (GameManager.Instance.Levelaccess[currrenlevel])
+		if (GameManager.Instance.Levelaccess[currentlevel])
 		{
 			levelbutton.interactable = true;
 		} else
@@ -36,7 +36,7 @@ public class Level : MonoBehaviour {
 			leveltext.color = Color.gray;
 		}
 
-		leveltext.text = GameManager.Instance.Levelnames[currrenlevel];
+		leveltext.text = GameManager.Instance.Levelnames[currentlevel];
 
 		
 	}
@@ -45,9 +45,9 @@ public class Level : MonoBehaviour {
 	{		
 
 		// Stored so Briefing.Play knows which level to start.
-		controlscript.current_brief = currrenlevel;
-		Level_Name.text = GameManager.Instance.Levelnames[currrenlevel];
-		Description.text = GameManager.Instance.LevelBrief[currrenlevel];
+		controlscript.current_brief = currentlevel;
+		Level_Name.text = GameManager.Instance.Levelnames[currentlevel];
+		Description.text = GameManager.Instance.LevelBrief[currentlevel];
 		Brief.SetActive(true);
 
 	}

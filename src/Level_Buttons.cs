@@ -14,12 +14,12 @@ public class Level_Buttons : MonoBehaviour {
 		{
 			// One button per entry in Levels. Each clone gets its index and joins the prefab's
 			// parent.
-			GameObject tmp = Instantiate (Button_prefab) as GameObject;
-			Level   tmppoints = tmp.GetComponent<Level> ();
+			GameObject button = Instantiate (Button_prefab) as GameObject;
+			Level   level = button.GetComponent<Level> ();
 			
-			tmppoints.currrenlevel = i;
-			tmp.transform.SetParent(Button_prefab.transform.parent);
-			tmp.SetActive(true);			
+			level.currentlevel = i;
+			button.transform.SetParent(Button_prefab.transform.parent);
+			button.SetActive(true);			
 		}
 	}
 }
