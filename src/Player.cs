@@ -80,19 +80,19 @@ public class Player : MonoBehaviour
 		}
 		
 		
-		GameObject tmp = null;
+		GameObject effect = null;
 		
 		if (!chunks)
 		{
-			tmp = Instantiate(GameManager.Instance.Blood ) as GameObject;
+			effect = Instantiate(GameManager.Instance.Blood ) as GameObject;
 		}
 		if (chunks)
 		{
-			tmp = Instantiate(GameManager.Instance.Chunks) as GameObject;
+			effect = Instantiate(GameManager.Instance.Chunks) as GameObject;
 		}
 		
-		tmp.transform.position = hit.point;
-		tmp.SetActive(true);
+		effect.transform.position = hit.point;
+		effect.SetActive(true);
 		// The int Range excludes its maximum: a base of 150 adds 150 to 299.
 		GameManager.Instance.Score += Random.Range(score, score * 2);
 		
