@@ -308,10 +308,10 @@ public class GameManager : MonoBehaviour {
 			}
 			prev = curr;
 			
-			GameObject tmp = Instantiate (Zombies[curr] ) as GameObject;
-			tmp.SetActive(false);
+			GameObject zombie = Instantiate (Zombies[curr] ) as GameObject;
+			zombie.SetActive(false);
 			
-			Pool.Add(tmp);
+			Pool.Add(zombie);
 		}
 		
 		curr = 0;
@@ -326,15 +326,15 @@ public class GameManager : MonoBehaviour {
 			prev = curr;
 			
 			
-			GameObject tmp = Instantiate (Detailed_Zombies[curr] ) as GameObject;
-			tmp.SetActive(false);
+			GameObject zombie = Instantiate (Detailed_Zombies[curr] ) as GameObject;
+			zombie.SetActive(false);
 			
-			Pool.Add(tmp);
+			Pool.Add(zombie);
 		}
 
 		AmmoSlider.maxValue = MaxAmmo;
 		// Setting through Ammo also updates the slider and the text.
-		ammo = Ammo = MaxAmmo;
+		Ammo = MaxAmmo;
 		ScoreText.text = "score:"  + score.ToString();
 
 		// survival_time is in minutes: 2 shows 120 seconds.
@@ -346,7 +346,7 @@ public class GameManager : MonoBehaviour {
 		{
 			// A level is open if it was saved as 1 or already enabled in the inspector; loading
 			// never locks one.
-			Levelaccess[i] = PlayerPrefs.GetInt("Level" + i.ToString())  == 1  || Levelaccess[i] ? true : false;
+			Levelaccess[i] = PlayerPrefs.GetInt("Level" + i.ToString())  == 1  || Levelaccess[i];
 		}
 
 		publisherid = publisherid_Android;
