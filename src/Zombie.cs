@@ -159,7 +159,7 @@ public class Zombie : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
 
-        if (Anim.GetBool("Barricade") == false)
+        if (!Anim.GetBool("Barricade"))
         {
             barricade = other;
             Handler = barricade.gameObject.GetComponent<barricade>();
@@ -382,8 +382,8 @@ public class Zombie : MonoBehaviour
     void Reset_Animator()
     {
 
-        if (Anim.GetBool("Death") ==  true || Anim.GetBool("Death2") == true || 
-            Anim.GetBool("Death3") == true || Anim.GetBool("Death4") == true) 
+        if (Anim.GetBool("Death") || Anim.GetBool("Death2") || 
+            Anim.GetBool("Death3") || Anim.GetBool("Death4")) 
         {
             Anim.SetBool("Death",  false);
             Anim.SetBool("Death2", false);
@@ -450,7 +450,7 @@ public class Zombie : MonoBehaviour
         
         yield return new WaitForSeconds(1f);
 
-        while (Agent.enabled == true && ActiveState == ZombieState.Run)
+        while (Agent.enabled && ActiveState == ZombieState.Run)
         {
             if (Agent.remainingDistance > 1 && Agent.remainingDistance < 2.1f)
             {
