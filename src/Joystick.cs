@@ -5,7 +5,7 @@ public class Joystick : MonoBehaviour {
 	// Scales the offset in pixels to Player's ±1 input.
 	public float acceleration;
 
-	public bool Hastoush;
+	public bool HasTouch;
 	public Vector2 Coordinates;
 
 	private Vector2 start;
@@ -15,15 +15,15 @@ public class Joystick : MonoBehaviour {
 		if (Input.GetMouseButton(0))
 		{
 			// The offset is measured from where the press began.
-			if (!Hastoush)
+			if (!HasTouch)
 			{
 				start = Input.mousePosition;
-				Hastoush = true;
+				HasTouch = true;
 			}
 			Coordinates = (Vector2)Input.mousePosition - start;
 		} else
 		{
-			Hastoush = false;
+			HasTouch = false;
 			Coordinates = Vector2.zero;
 		}
 	}

@@ -233,13 +233,13 @@ public class Player : MonoBehaviour
 		
 		// Rotation is sampled when a touch begins, and aim is measured as an offset from that
 		// sample, not added up frame by frame.
-		if (sampled && !Aim.Hastoush)
+		if (sampled && !Aim.HasTouch)
 		{
 			SampleRotation = Zero;
 			SampleRotationCam =  Zero;
 			sampled = false;			
 		}
-		if (!sampled && Aim.Hastoush)
+		if (!sampled && Aim.HasTouch)
 		{			
 			SampleRotation = transform.rotation;
 			SampleRotationCam =  MainCamera.transform.localRotation;
@@ -247,7 +247,7 @@ public class Player : MonoBehaviour
 		}
 		
 		// Input is used only when both axes are nonzero.
-		if (AimData.x != 0 &&  AimData.y != 0 && Aim.Hastoush)
+		if (AimData.x != 0 &&  AimData.y != 0 && Aim.HasTouch)
 		{
 			// Input is clamped to ±1 and then scaled by Sense: Sense 30 turns at most 30° from
 			// where the touch began.
