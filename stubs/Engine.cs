@@ -398,7 +398,6 @@ namespace UnityEngine
 
 		internal static readonly HashSet<KeyCode> Last = new HashSet<KeyCode>();
 
-		public static bool GetKey(KeyCode key) { return Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return Held.Contains(key) && !Last.Contains(key); }
 		public static bool anyKey { get { return Held.Count > 0 || Pointer; } }
 		public static bool GetMouseButton(int button) { return button == 0 && Pointer; }
